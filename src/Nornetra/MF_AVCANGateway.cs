@@ -1,3 +1,4 @@
+using CommandMessenger;
 using Nornetra.CANBUS;
 using PrineTra;
 using PrineTra.Base;
@@ -13,6 +14,24 @@ using System.Xml.Serialization;
 
 namespace Nornetra
 {
+    /// <summary>
+    /// Command ids of the gateway board's messenger.
+    /// </summary>
+    public class MF_AVCANGateway
+    {
+        public enum Commands
+        {
+            CANBUS_TX = 10,
+            CANBUS_RX = 11,
+            SET_BAUDRATE = 12
+        }
+
+        public enum Events
+        {
+            SUCCESS = 20
+        }
+    }
+
     public class CANBUSArgs:EventArgs
     {
         public uint can_id { get; set; }

@@ -3,6 +3,7 @@ using System.Globalization;
 using System.Xml.Serialization;
 using System.Collections.Generic;
 using Nornetra;
+using CANBUS = Nornetra.CANBUS;
 
 namespace PrineTra.Config
 {

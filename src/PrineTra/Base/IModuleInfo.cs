@@ -1,0 +1,6 @@
+namespace PrineTra.Base
+{
+    public interface IModuleInfo
+    {
+    }
+}
