@@ -62,8 +62,7 @@ namespace Nornetra
         private bool _doVerify;
         /// <summary>
         /// _curAddr and _cellIndex advance by the same count, so the hex cells are assumed to be
-        /// consecutive. Neither is reset by upload(), and each keeps its value from the previous
-        /// run.
+        /// consecutive. upload() resets both.
         /// </summary>
         private int _curAddr;
         private float _uploadProgress;
@@ -81,6 +80,7 @@ namespace Nornetra
         public float uploadProgress { get { return _uploadProgress; } }
         private int _cellIndex = -1;
         private PrineTra.Forms.FirmwareUpdateProcess FirmwareUpdateProcessForm;
+        private System.Windows.Forms.Control _dialogParentForm;
 
         private AVCANFirmwareUploader()
         {
@@ -97,8 +97,8 @@ namespace Nornetra
         }
         /// <summary>
         /// Detaches the RX handler before raising events, so frames arriving afterward no longer
-        /// drive the state machine. Assumes init() was called. The form is hidden on the first open
-        /// form's UI thread.
+        /// drive the state machine. Assumes init() was called. The form is hidden, and the control
+        /// that upload() disabled enabled again, on the first open form's UI thread.
         /// </summary>
         protected override ExitCode exit(ExitCode code) {
             gatewayModule.OnCANBUS_RX -= GatewayModule_OnCANBUS_RX;
@@ -108,7 +108,7 @@ namespace Nornetra
                     (System.Windows.Forms.MethodInvoker)delegate ()
                     {
                         FirmwareUpdateProcessForm.Hide();
-                        System.Windows.Forms.Application.OpenForms[0].Enabled = true;
+                        _dialogParentForm.Enabled = true;
                     }
                     );
                 FirmwareUpdateProcessForm = null;
@@ -169,7 +169,9 @@ namespace Nornetra
             // received frame carries these bytes in positions 0 and 1.
             _mcuId = new uint[2] { (canID >> 8) & 0xFF, (canID) & 0xFF };
             _uploadProgress = 0.0f;
-            var path = "firmware-nornetra\\" + fileName;
+            _cellIndex = -1;
+            _curAddr = 0;
+            var path = Path.Combine("firmware-nornetra", fileName.Replace('\\', Path.DirectorySeparatorChar));
             if (!File.Exists(path))
             {
                 PrineTra.Log.Instance.log("Uploading firmware failed: HEX_FILE_DOESNT_EXIST (" + path + ")", PrineTra.LogSeverity.Error);
@@ -203,9 +205,9 @@ namespace Nornetra
             if (showProgressDialog)
             {
                 FirmwareUpdateProcessForm = new PrineTra.Forms.FirmwareUpdateProcess();
-                // The dialog disables its parent until exit() runs. exit() re-enables the first
-                // open form, which differs from the parent when one was passed in.
+                // The dialog disables its parent until exit() runs, which enables it again.
                 dialogParentForm = (dialogParentForm == null ? System.Windows.Forms.Application.OpenForms[0] : dialogParentForm);
+                _dialogParentForm = dialogParentForm;
                 System.Windows.Forms.Application.OpenForms[0].Invoke(
                     (System.Windows.Forms.MethodInvoker)delegate ()
             {

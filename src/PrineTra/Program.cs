@@ -19,6 +19,7 @@ namespace PrineTra
             }
 
             var gateway = new AVCANGateway(new USBHIDNornetraDevice(args[0]));
+            gateway.OnButtonPressed += (sender, e) => Log.Instance.log("Button event: " + e.ButtonName + " " + e.Type + " = " + e.Value + " (" + e.Serial + ")", LogSeverity.Debug);
             gateway.Connect();
             if (gateway.GetInfo() == null)
             {
