@@ -35,7 +35,7 @@ namespace PrineTra.Config
             var buttons = value.Split(new char[]{ '.' });
             // A wrong field count is only logged. Parsing still goes on and throws if fewer than
             // five fields exist.
-            if (buttons.Count() < _paramCountMin + 1 || buttons.Count() > _paramCountMax + 1)
+            if (buttons.Count() < _paramCountMin || buttons.Count() > _paramCountMax)
             {
                  Log.Instance.log("Param count does not match. " + buttons.Count() + " given, expected between " + _paramCountMin + " and " + _paramCountMax, LogSeverity.Error);
             }
