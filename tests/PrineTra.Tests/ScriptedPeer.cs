@@ -198,9 +198,16 @@ namespace PrineTra.Tests
             box.Invoke(new Action(() => box.DialogResult = answer));
         }
 
+        /// <summary>
+        /// Closes every window of this thread, the hidden ones too, so that the next test's host
+        /// is the first open form.
+        /// </summary>
         public void Dispose()
         {
-            Host.Invoke(new Action(Host.Close));
+            Host.Invoke(new Action(() =>
+            {
+                foreach (var form in Application.OpenForms.Cast<Form>().Where(f => !f.InvokeRequired).ToList()) form.Close();
+            }));
         }
     }
 }
