@@ -199,14 +199,14 @@ namespace PrineTra.Tests
         }
 
         /// <summary>
-        /// Closes every window of this thread, the hidden ones too, so that the next test's host
-        /// is the first open form.
+        /// Closes every window, the hidden ones too, so that the next test's host is the first open
+        /// form.
         /// </summary>
         public void Dispose()
         {
             Host.Invoke(new Action(() =>
             {
-                foreach (var form in Application.OpenForms.Cast<Form>().Where(f => !f.InvokeRequired).ToList()) form.Close();
+                foreach (var form in Application.OpenForms.Cast<Form>().ToList()) form.Close();
             }));
         }
     }
