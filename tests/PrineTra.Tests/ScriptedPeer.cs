@@ -151,21 +151,24 @@ namespace PrineTra.Tests
     }
 
     /// <summary>
-    /// A window with its own message loop, as the program's main window has, and a way to answer
-    /// the message boxes that the code under test shows.
+    /// The program's main window, with its own message loop, kept for the whole run as the
+    /// program keeps it, and a way to answer the message boxes that the code under test shows.
     /// </summary>
     class UiThread : IDisposable
     {
-        public Form Host;
+        static Form _host;
+
+        public Form Host { get { return _host; } }
 
         public UiThread()
         {
+            if (_host != null) return;
             var ready = new ManualResetEvent(false);
             var thread = new Thread(() =>
             {
-                Host = new Form();
-                Host.Load += (sender, e) => ready.Set();
-                Application.Run(Host);
+                _host = new Form();
+                _host.Load += (sender, e) => ready.Set();
+                Application.Run(_host);
             });
             thread.SetApartmentState(ApartmentState.STA);
             thread.IsBackground = true;
@@ -199,15 +202,15 @@ namespace PrineTra.Tests
         }
 
         /// <summary>
-        /// Closes every window, the hidden ones too, so that the next test's host is the first open
-        /// form.
+        /// Removes what the test put into the main window and closes every other window.
         /// </summary>
         public void Dispose()
         {
-            Host.Invoke(new Action(() =>
+            Run(() =>
             {
-                foreach (var form in Application.OpenForms.Cast<Form>().ToList()) form.Close();
-            }));
+                foreach (var control in Host.Controls.Cast<Control>().ToList()) control.Dispose();
+                foreach (var form in Application.OpenForms.Cast<Form>().Where(f => f != Host).ToList()) form.Close();
+            });
         }
     }
 }
