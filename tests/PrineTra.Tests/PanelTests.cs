@@ -1,5 +1,6 @@
 using PrineTra.Panels;
 using System;
+using System.Linq;
 using System.Reflection;
 using System.Windows.Forms;
 using Xunit;
@@ -83,6 +84,27 @@ namespace PrineTra.Tests
                     Assert.False(ui.Run(() => Field<CheckBox>(panel, "mcpExtCheckBox").Checked));
                     Assert.Null(peer.Next(300));
                 }
+            }
+        }
+
+        [Fact]
+        public void IOConfigurationListsTheNodesPinsAndEncoders()
+        {
+            using (var peer = ScriptedPeer.WithNode())
+            using (var ui = new UiThread())
+            {
+                var panel = ShowPanel(ui, peer);
+                ui.Post(() => Field<Button>(panel, "ioConfigButton").PerformClick());
+                Assert.Equal(new[] { 0x0D }, peer.Next().Data);
+                peer.Rx(0x100, 0x0D, 0, 2, 2, 0, 4, 2);
+                peer.Rx(0x100, 0x0E, 1, 2, 6, 7, 0);
+
+                var form = Application.OpenForms.Cast<Form>().Single(f => f.Text == "I/O Configuration - CANNode_0x100");
+                Func<string, string[]> rows = name => ui.Run(() => Field<ListView>(form, name).Items.Cast<ListViewItem>()
+                    .Select(item => string.Join(" ", item.SubItems.Cast<ListViewItem.ListViewSubItem>().Select(sub => sub.Text))).ToArray());
+                Wait.Until(() => rows("encodersListView").Length == 1);
+                Assert.Equal(new[] { "2 IO_PIN_TYPE_INPUT", "4 IO_PIN_TYPE_INPUT_ANALOG" }, rows("pinsListView"));
+                Assert.Equal(new[] { "6 7 0" }, rows("encodersListView"));
             }
         }
     }
