@@ -1,4 +1,5 @@
 using Nornetra;
+using Nornetra.CANBUS;
 using PrineTra.Config;
 using PrineTra.Panels;
 using System;
@@ -19,10 +20,12 @@ namespace PrineTra
             InitializeComponent();
             _gateway = gateway;
             boardLabel.Text = gateway.Name + " (" + gateway.Serial + ")";
-            RefreshNodes();
+            // The nodes that answered before the window existed are listed when it loads.
+            Load += (sender, e) => RefreshNodes();
+            // Nodes join the gateway's config as they answer its GET_INFO.
             _gateway.OnCANBUS_RX += (sender, e) =>
             {
-                if (IsHandleCreated) BeginInvoke(new Action(RefreshNodes));
+                if (IsHandleCreated && e.can_dlc > 0 && e.can_payload[0] == (int)CAN_COMMAND_TYPE.CAN_CMD_GET_INFO) BeginInvoke(new Action(RefreshNodes));
             };
         }
 
