@@ -143,7 +143,7 @@ namespace GatewayStandIn
                 if (id == 0x12) Discover();
                 else if (id == 0x14) Console.WriteLine(data[0] == 0x0B ? "Sim status ping" : "Sim disconnected");
                 else if (id == BOOTLOADER_TO_NODE) Bootloader(data);
-                else if (FindNode(id, false) != null) NodeFrame(FindNode(id), data);
+                else if (FindNode(id, false) is Node node) NodeFrame(node, data);
                 else Console.WriteLine("Frame to unknown id " + Hex(id) + " dropped");
             }
         }
@@ -159,7 +159,6 @@ namespace GatewayStandIn
 
         static void NodeFrame(Node node, int[] data)
         {
-            var inputs = node.Inputs.OrderBy(i => i.Key).ToList();
             switch (data[0])
             {
                 case 0x02: EnterBootloader(node); break;
@@ -176,10 +175,10 @@ namespace GatewayStandIn
                     Rx(node.Id, 0x06, 1);
                     break;
                 case 0x07: Console.WriteLine("Node " + Hex(node.Id) + ": start acknowledged"); break;
-                case 0x09: Rx(node.Id, 0x09, (inputs.Count + 2) / 3, inputs.Count); break;
+                case 0x09: Rx(node.Id, 0x09, (node.Inputs.Count + 2) / 3, node.Inputs.Count); break;
                 case 0x0A:
                     var message = new List<int> { 0x0A, data[1] };
-                    foreach (var input in inputs.Skip(3 * data[1]).Take(3)) message.AddRange(new[] { input.Key, input.Value });
+                    foreach (var input in node.Inputs.OrderBy(i => i.Key).Skip(3 * data[1]).Take(3)) message.AddRange(new[] { input.Key, input.Value });
                     Rx(node.Id, message.ToArray());
                     break;
                 case 0x0D:
