@@ -175,6 +175,7 @@ namespace Nornetra
             if (!File.Exists(path))
             {
                 PrineTra.Log.Instance.log("Uploading firmware failed: HEX_FILE_DOESNT_EXIST (" + path + ")", PrineTra.LogSeverity.Error);
+                _ommitWaitForStart = false;
                 return ExitCode.HEX_FILE_DOESNT_EXIST;
             }
 
@@ -199,7 +200,8 @@ namespace Nornetra
                 gatewayModule.SendCanMessage(frameBootloaderStart);
             }
 
-            // Cleared here so that the next plain upload() sends the start frame again.
+            // Cleared here, as on a missing image above, so that the next plain upload() sends the
+            // start frame again.
             _ommitWaitForStart = false;
 
             if (showProgressDialog)

@@ -138,6 +138,16 @@ namespace PrineTra.Tests
                 Wait.Until(() => bootloader.Done == 1, 30000);
                 AssertFlashedImage(bootloader);
                 Wait.Until(() => !HIDFirmwareUploader.isRunning);
+
+                // Board 12 has no image; a press sent after the announce is raised once its
+                // handler has returned. The next plain update must still enter the bootloader.
+                peer.Rx(ScriptedBootloader.FromNode, 1, 0, 2, 0, 0x1E, 0x97, 0x05, 12);
+                UiThread.Answer("Device Firmware Alert", DialogResult.Yes);
+                peer.Rx(ScriptedPeer.NodeId, 5, 2, 1);
+                peer.NextButton();
+                AVCANFirmwareUploader.GetInstance().upload(CANNode.GetFirmwareFileName(10), ScriptedPeer.NodeId);
+                Wait.Until(() => bootloader.Done == 2, 30000);
+                Wait.Until(() => !HIDFirmwareUploader.isRunning);
             }
         }
 
