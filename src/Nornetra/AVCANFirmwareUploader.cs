@@ -153,7 +153,8 @@ namespace Nornetra
             // The node has already announced its bootloader, so upload() must not send its own
             // start frame.
             _ommitWaitForStart = true;
-            upload(fileName, canID, showProgressDialog);
+            var code = upload(fileName, canID, showProgressDialog);
+            if (code != ExitCode.RUNNING_ASYNC) return code;
             this.GatewayModule_OnCANBUS_RX(this, canEvent);
             return ExitCode.RUNNING_ASYNC;
         }

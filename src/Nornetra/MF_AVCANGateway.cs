@@ -8,6 +8,7 @@ using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.Linq;
+using System.Runtime.CompilerServices;
 using System.Text;
 using System.Windows.Forms;
 using System.Xml.Serialization;
@@ -173,7 +174,7 @@ namespace Nornetra
             }
 
             // A repeated pin+state is dropped without sending and reported as success. Clearing
-            // _pinsCache is the only way to force the same state out again.
+            // _pinsCache forces the same state out again; a failed send leaves it uncached.
             if (_pinsCache[node_id].ContainsKey(pin) && _pinsCache[node_id][pin] == state)
             {
                 return true;
@@ -188,7 +189,9 @@ namespace Nornetra
                 data = new List<byte> { (byte)CAN_COMMAND_TYPE.CAN_CMD_SET_PIN, (byte)pin, (byte)state }
             };
 
-            return SendCanMessage(msg);
+            if (SendCanMessage(msg)) return true;
+            _pinsCache[node_id].Remove(pin);
+            return false;
         }
 
         /// <summary>
@@ -273,6 +276,7 @@ namespace Nornetra
             _retriggerInfo.Clear();
             _retriggerCache.Clear();
             _currentRetriggerNodeId = 0;
+            _retriggerRetryCount = -1;
 
             // Create new retrigger queue
             foreach (var baseDevice in Config.Items)
@@ -295,6 +299,7 @@ namespace Nornetra
             return true;
         }
 
+        [MethodImpl(MethodImplOptions.Synchronized)]
         private void _retriggerTimer_Tick(object sender, System.Timers.ElapsedEventArgs e)
         {
             // The first tick after the 1500 ms wait starts the first node. Later ticks fall
@@ -397,6 +402,7 @@ namespace Nornetra
             return null;
         }
 
+        [MethodImpl(MethodImplOptions.Synchronized)]
         private void OnRetriggerStartReceived(CANBUSArgs frame)
         {
             // Payload layout: [0] command, [1] number of messages, and optionally [2] number of
@@ -498,8 +504,8 @@ namespace Nornetra
                 // Sort the pins
                 sortedPins.Sort(delegate (int[] a, int[] b)
                 {
-                    // Pairs are ordered by the state value at [1], not by pin number.
-                    return a[1].CompareTo(b[1]);
+                    // Pairs are ordered by the pin number at [0].
+                    return a[0].CompareTo(b[0]);
                 });
                 baseFrame.can_payload = new int[sortedPins.Count * 2];
                 for (int i = 0; i < sortedPins.Count; ++i)
@@ -577,6 +583,7 @@ namespace Nornetra
         /// Retrigger response from the node. Besides processing response retrigger is ordering the next message.
         /// </summary>
         /// <param name="frame"></param>
+        [MethodImpl(MethodImplOptions.Synchronized)]
         private void OnRetriggerReceived(CANBUSArgs frame)
         {
             // Accululating the response

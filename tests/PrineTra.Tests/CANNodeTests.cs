@@ -42,14 +42,14 @@ namespace PrineTra.Tests
                     Assert.Equal(new[] { 0x0D }, peer.Next().Data);
                     peer.Rx(0x101, 0x0D, 0, 1, 9, 0);   // another node's page is not this node's
                     peer.Rx(0x100, 0x0D, 0, 3, 2, 0, 4, 2);
-                    peer.Rx(0x100, 0x0D, 1, 3, 8, 1);
-                    peer.Rx(0x100, 0x0E, 2, 3, 6, 7, 0);
+                    peer.Rx(0x100, 0x0D, 1, 3, 8, 1, 9, 1, 0);
+                    peer.Rx(0x100, 0x0E, 2, 3, 6, 7, 0, 0, 0);
                     Wait.Until(() => completions == load + 1);
                 }
 
                 Thread.Sleep(100);
                 Assert.Equal(2, completions);
-                Assert.Equal(new[] { "2:IO_PIN_TYPE_INPUT", "4:IO_PIN_TYPE_INPUT_ANALOG", "8:IO_PIN_TYPE_OUTPUT" },
+                Assert.Equal(new[] { "2:IO_PIN_TYPE_INPUT", "4:IO_PIN_TYPE_INPUT_ANALOG", "8:IO_PIN_TYPE_OUTPUT", "9:IO_PIN_TYPE_OUTPUT" },
                     node.ioPins.Select(p => p.pinNumber + ":" + p.pinType));
                 Assert.Equal(new[] { "6-7:0" }, node.ioEncoders.Select(e => e.pinA + "-" + e.pinB + ":" + e.encoderType));
             }

@@ -55,17 +55,17 @@ namespace PrineTra.Tests
         }
 
         [Fact]
-        public void KeypadWritesItsPinsPlus46AndReadsOnePinPerField()
+        public void KeypadWritesOnePinPerFieldAndReadsItBack()
         {
-            var keypad = new Keypad { Id = 1, NumColumns = 2, NumRows = 1, Columns = new List<int> { 2, 3 }, Rows = new List<int> { 4 } };
-            Assert.Equal((int)DeviceType.Keypad + ".Keypad.1.2.1.0.484950:", keypad.ToInternal());
-            Assert.Equal("addKeypad(1,2,1,0,2,3,4); /*Keypad*/", keypad.ToInternalMethod());
+            var keypad = new Keypad { Id = 1, NumColumns = 2, NumRows = 2, MCP23S17Id = 1, Columns = new List<int> { 2, 3 }, Rows = new List<int> { 4, 5 } };
+            Assert.Equal((int)DeviceType.Keypad + ".Keypad.1.2.2.1.2.3.4.5:", keypad.ToInternal());
+            Assert.Equal("addKeypad(1,2,2,1,2,3,4,5); /*Keypad*/", keypad.ToInternalMethod());
 
             var read = new Keypad();
-            read.FromInternal("4.Pad.7.2.2.1.5.6.8.9:");
-            Assert.Equal(Tuple.Create("Pad", 7, 2, 2, 1), Tuple.Create(read.Name, read.Id, read.NumColumns, read.NumRows, read.MCP23S17Id));
-            Assert.Equal(new[] { 5, 6 }, read.Columns);
-            Assert.Equal(new[] { 8, 9 }, read.Rows);
+            read.FromInternal(keypad.ToInternal());
+            Assert.Equal(Tuple.Create("Keypad", 1, 2, 2, 1), Tuple.Create(read.Name, read.Id, read.NumColumns, read.NumRows, read.MCP23S17Id));
+            Assert.Equal(new[] { 2, 3 }, read.Columns);
+            Assert.Equal(new[] { 4, 5 }, read.Rows);
 
             read.Labels.Add("A");
             Assert.Equal("A", read.getButtonLabel(0, 0));

@@ -176,6 +176,8 @@ namespace PrineTra.Tests
                     Assert.Empty(bootloader.Flashed);
 
                     Assert.Equal(HIDFirmwareUploader.ExitCode.HEX_FILE_DOESNT_EXIST, uploader.upload(CANNode.GetFirmwareFileName(12), ScriptedPeer.NodeId));
+                    Assert.Equal(HIDFirmwareUploader.ExitCode.HEX_FILE_DOESNT_EXIST, uploader.uploadFromEvent(CANNode.GetFirmwareFileName(12),
+                        new CANBUSArgs { can_id = ScriptedBootloader.FromNode, can_dlc = 8, can_payload = new[] { 1, 0, 2, 0, 0x1E, 0x97, 0x05, 12 } }));
                     Assert.False(HIDFirmwareUploader.isRunning);
                     Assert.Null(peer.Next(300));
                 }

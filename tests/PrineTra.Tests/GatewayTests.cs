@@ -128,7 +128,7 @@ namespace PrineTra.Tests
         }
 
         [Fact]
-        public void RetriggerCollectsEveryNodesInputsAndRaisesThemSortedByState()
+        public void RetriggerCollectsEveryNodesInputsAndRaisesThemSortedByPin()
         {
             using (var peer = ScriptedPeer.WithNode())
             {
@@ -143,7 +143,7 @@ namespace PrineTra.Tests
                 peer.Rx(0x100, 10, 1, 5, 1);
 
                 var events = Enumerable.Range(0, 4).Select(i => peer.NextButton()).Select(b => b.ButtonName + "=" + b.Type + ":" + b.Value).ToList();
-                Assert.Equal(new[] { "256:3=Button:1", "256:2=Button:0", "256:5=Button:0", "256:4=AnalogInput:200" }, events);
+                Assert.Equal(new[] { "256:2=Button:0", "256:3=Button:1", "256:4=AnalogInput:200", "256:5=Button:0" }, events);
             }
         }
 

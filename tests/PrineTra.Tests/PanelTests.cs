@@ -57,6 +57,7 @@ namespace PrineTra.Tests
                 Assert.Equal(7, peer.Gateway.GetNodeById(0x1A0).SimConnectionIndicatorPin);
                 ui.Run(() => Field<CheckBox>(panel, "simConnectionCheckBox").Checked = false);
                 Assert.Equal(new[] { 0x0F, 1, 0, 1 }, peer.Next().Data);
+                Assert.Equal(0, peer.Gateway.GetNodeById(0x1A0).SimConnectionIndicatorPin);
                 Assert.False(ui.Run(() => Field<NumericUpDown>(panel, "simConnectionPinSelector").Enabled));
             }
         }
@@ -82,6 +83,7 @@ namespace PrineTra.Tests
                     UiThread.Answer(answer.Item2, DialogResult.OK);
                     Wait.Until(() => ui.Run(() => panel.Enabled));
                     Assert.False(ui.Run(() => Field<CheckBox>(panel, "mcpExtCheckBox").Checked));
+                    Assert.False(peer.Node.MCPExtEnabled);
                     Assert.Null(peer.Next(300));
                 }
             }

@@ -132,7 +132,7 @@ namespace PrineTra.Config
                 // so a 7-byte config frame yields two pins.
                 int dataLen = (cmd == CANBUS.CAN_COMMAND_TYPE.CAN_CMD_GET_CONFIG) ? 2 : 3;
 
-                for (int i = 3; i < e.can_payload.Length; i += dataLen)
+                for (int i = 3; i + dataLen <= e.can_payload.Length; i += dataLen)
                 {
                     if (cmd == CANBUS.CAN_COMMAND_TYPE.CAN_CMD_GET_CONFIG)
                     {

@@ -31,17 +31,17 @@ namespace PrineTra.Config
        
         public override string ToInternal()
         {
-            // Header is type.Name.Id.NumColumns.NumRows.MCP23S17Id. followed by each column then
-            // row pin plus 46 with no separator, e.g. columns {2,3} give "4849".
-            string pins = base.ToInternal() + Separator + Name + Separator + Id + Separator + NumColumns + Separator + NumRows + Separator + MCP23S17Id + Separator;
+            // Header is type.Name.Id.NumColumns.NumRows.MCP23S17Id followed by each column then
+            // row pin in its own field, e.g. columns {2,3} give ".2.3".
+            string pins = base.ToInternal() + Separator + Name + Separator + Id + Separator + NumColumns + Separator + NumRows + Separator + MCP23S17Id;
             // Columns and Rows need at least NumColumns and NumRows entries or indexing throws.
             for (int i = 0; i < NumColumns; i++)
             {
-                pins += (Columns[i] + 46).ToString();
+                pins += Separator + Columns[i].ToString();
             }
             for (int i = 0; i < NumRows; i++)
             {
-                pins += (Rows[i] + 46).ToString(); 
+                pins += Separator + Rows[i].ToString(); 
             }
             return pins + End;
         }

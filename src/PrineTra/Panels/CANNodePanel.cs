@@ -94,6 +94,7 @@ namespace PrineTra.Panels
                 // This runs while _clearingEEPROM is still true, so the checkbox handler returns
                 // early and sends no frame. Keep it before the flag is reset.
                 mcpExtCheckBox.Checked = false;
+                _node.MCPExtEnabled = false;
                 this.Enabled = true;
                 _clearingEEPROM = false;
             }
@@ -137,7 +138,8 @@ namespace PrineTra.Panels
         {
             if (_clearingEEPROM) return;
 
-            new CANIOConfigForm(_node, _gateway) { StartPosition = FormStartPosition.CenterParent }.ShowDialog();
+            using (var form = new CANIOConfigForm(_node, _gateway) { StartPosition = FormStartPosition.CenterParent })
+                form.ShowDialog();
         }
 
         private void mcpExtCheckBox_CheckedChanged(object sender, EventArgs e)
@@ -185,6 +187,7 @@ namespace PrineTra.Panels
             canFrame.data = new List<byte> { 0x0f, 0x01, (byte) (value), 0x01 };
 
             _gateway.SendCanMessage(canFrame);
+            _node.SimConnectionIndicatorPin = (byte)value;
             simConnectionPinSelector.Enabled = simConnectionCheckBox.Checked;
         }
 
